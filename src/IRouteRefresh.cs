@@ -1,0 +1,7 @@
+/// <summary>
+/// Declares a single Refresh operation, which the typed route table inherits.
+/// </summary>
+internal interface IRouteRefresh
+{
+	void Refresh();
+}

@@ -1,0 +1,56 @@
+/*
+ * Runs netsh with one address value taken from a PathValue and reports success only when netsh
+ * exits with code zero within fifteen seconds. A value containing whitespace, control characters
+ * or a double quote is rejected before any process starts, because the value is placed directly
+ * into the argument string.
+ */
+using Microsoft.Extensions.Logging;
+using System;
+using System.Linq;
+
+public sealed class ShellCommandHandler : IEntryFactory<PathValue>
+{
+    readonly ILogger<ShellCommandHandler> _logger;
+
+    public ShellCommandHandler(ILogger<ShellCommandHandler> logger)
+    {
+        _logger = logger;
+    }
+
+    public HandlerResult Handle(PathValue command)
+    {
+        string iPv6AddressAssoc = command.GetValue();
+
+        // A space or quote in the value could split or end the netsh argument it is placed in. A
+        // null value passes this check and is concatenated as an empty string.
+        if (iPv6AddressAssoc != null && iPv6AddressAssoc.Any(c => char.IsWhiteSpace(c) || char.IsControl(c) || c == '"'))
+        {
+            _logger.LogError(Resources.ADD_IP_ADDRESS_FAILED_LOGMESSAGE_START + iPv6AddressAssoc + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            return new FailureResult();
+        }
+
+        var netshProcess = new System.Diagnostics.Process();
+        netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
+        netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
+        netshProcess.StartInfo.UseShellExecute = false;
+        netshProcess.StartInfo.CreateNoWindow = true;
+        netshProcess.StartInfo.RedirectStandardOutput = true;
+        netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_START_NAME, iPv6AddressAssoc, Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_END_NAME);
+        netshProcess.Start();
+        netshProcess.WaitForExit(15000);
+
+        // HasExited is checked before ExitCode because reading ExitCode while the process is still
+        // running throws. A netsh run that outlasts the 15000 ms wait is therefore reported as a
+        // failure.
+        if (netshProcess.HasExited && netshProcess.ExitCode == 0)
+        {
+            _logger.LogInformation(Resources.ADDED_IP_ADDRESS_LOGMESSAGE_START + iPv6AddressAssoc + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            return new SuccessResult();
+        }
+        else
+        {
+            _logger.LogError(Resources.ADD_IP_ADDRESS_FAILED_LOGMESSAGE_START + iPv6AddressAssoc + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            return new FailureResult();
+        }
+    }
+}
