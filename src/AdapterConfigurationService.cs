@@ -13,7 +13,7 @@ using Grpc.Core;
 /// <summary>
 /// Service for tools functionality.
 /// </summary>
-public sealed class AdapterConfigurationService : LormeTix.LormeTixBase
+public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixBase
 {
     /// <summary>
     /// Serves SetAdapterIP.

@@ -3,5 +3,5 @@
 /// </summary>
 public interface IEntryFactory <T0>   
 {
-	HandlerResult Create(T0 param0);
+	HandlerResult Handle(T0 param0);
 }

@@ -2,7 +2,8 @@
  * Adds and deletes IPv4 routes through native IP forwarding entries. RouteEntry lists are parsed
  * into RouteRequest objects. Each request is packed into a RouteRow, copied into unmanaged memory
  * and passed to IpForwardNative, and the memory is then freed. A static DeleteList is consulted:
- * entries it holds are skipped when adding and are taken out of it when removing.
+ * AddRoutes records each route it adds there, entries it holds are skipped when adding and are
+ * taken out of it when removing.
  */
 using System.Runtime.InteropServices;
 using System;
@@ -228,6 +229,7 @@ internal static class RouteManager
                 request.SetMetric(route.GetMetric());
                 request.SetGateway(IPAddress.Parse(route.GetNextHop()));
                 AddRoute(request);
+                DeleteList.Add(route);
             }
         }
     }

@@ -1,0 +1,51 @@
+/*
+ * Deletes every DNS server of the adapter named in a ShellCommand by running netsh, and reports
+ * success only when netsh exits with code zero within fifteen seconds. A name containing
+ * whitespace, control characters or a double quote is rejected before any process starts,
+ * because the name is placed directly into the argument string.
+ */
+using Microsoft.Extensions.Logging;
+using System;
+using System.Linq;
+
+public sealed class ShellCommandHandler2 : IEntryFactory<ShellCommand>
+{
+    readonly ILogger<ShellCommandHandler2> _logger;
+
+    public ShellCommandHandler2(ILogger<ShellCommandHandler2> logger)
+    {
+        _logger = logger;
+    }
+
+    public HandlerResult Handle(ShellCommand command)
+    {
+        string adapterName = command.GetAdapterName();
+
+        if (adapterName != null && adapterName.Any(c => char.IsWhiteSpace(c) || char.IsControl(c) || c == '"'))
+        {
+            _logger.LogError(Resources.DELETE_DNSSERVERS_FAILED_LOGMESSAGE_START + adapterName + Resources.DELETED_DNSSERVERS_LOGMESSAGE_END);
+            return new FailureResult();
+        }
+
+        var netshProcess = new System.Diagnostics.Process();
+        netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
+        netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
+        netshProcess.StartInfo.UseShellExecute = false;
+        netshProcess.StartInfo.CreateNoWindow = true;
+        netshProcess.StartInfo.RedirectStandardOutput = true;
+        netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_DELETE_DNSSERVERS_ARGUMENTS_START_NAME, adapterName, Resources.NETSH_DELETE_DNSSERVERS_ARGUMENTS_END_NAME);
+        netshProcess.Start();
+        netshProcess.WaitForExit(15000);
+
+        if (netshProcess.HasExited && netshProcess.ExitCode == 0)
+        {
+            _logger.LogInformation(Resources.DELETED_DNSSERVERS_LOGMESSAGE_START + adapterName + Resources.DELETED_DNSSERVERS_LOGMESSAGE_END);
+            return new SuccessResult();
+        }
+        else
+        {
+            _logger.LogError(Resources.DELETE_DNSSERVERS_FAILED_LOGMESSAGE_START + adapterName + Resources.DELETED_DNSSERVERS_LOGMESSAGE_END);
+            return new FailureResult();
+        }
+    }
+}

@@ -1,0 +1,114 @@
+/*
+ * Stand-in for the Windows IP Helper calls the service makes (AddIPAddress, DeleteIPAddress,
+ * CreateIpForwardEntry, DeleteIpForwardEntry), for running it on Linux. Addresses and routes are
+ * kept in memory only; nothing on this machine changes. Each call is said on stderr with dotted
+ * addresses and the interface index, and returns a Windows code: 0 done, 87 unknown context,
+ * 1168 route not found, 5010 route exists.
+ * Build: gcc -shared -fPIC -o libiphlpapi.so iphlpapi.c (and libiphlpapi.dll.so beside it).
+ */
+#include <arpa/inet.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+
+#define NO_ERROR 0
+#define ERROR_INVALID_PARAMETER 87
+#define ERROR_NOT_FOUND 1168
+#define ERROR_OBJECT_ALREADY_EXISTS 5010
+
+/* The row the service passes: destination, mask, policy, next hop, interface index, then the rest. */
+typedef struct {
+    uint32_t dest, mask, policy, next_hop, if_index, type, proto, age, next_hop_as, metric[5];
+} forward_row;
+
+typedef struct address {
+    intptr_t context;
+    uint32_t addr, mask;
+    int32_t if_index;
+    struct address *next;
+} address;
+
+typedef struct route {
+    forward_row row;
+    struct route *next;
+} route;
+
+static address *addresses;
+static route *routes;
+static intptr_t last_context;
+
+static const char *dotted(uint32_t addr, char *text)
+{
+    return inet_ntop(AF_INET, &addr, text, INET_ADDRSTRLEN);
+}
+
+static void say(const char *call, uint32_t a, const char *a_label, uint32_t b, const char *b_label,
+                uint32_t c, const char *c_label, int32_t if_index, int code)
+{
+    char ta[INET_ADDRSTRLEN], tb[INET_ADDRSTRLEN], tc[INET_ADDRSTRLEN] = "";
+    fprintf(stderr, "iphlpapi: %s %s %s %s %s%s%s if_index %d -> %d\n", call, a_label, dotted(a, ta),
+            b_label, dotted(b, tb), c_label, c_label[0] ? dotted(c, tc) : "", if_index, code);
+}
+
+int AddIPAddress(uint32_t addr, uint32_t mask, int32_t if_index, intptr_t *context, intptr_t *instance)
+{
+    address *entry = malloc(sizeof *entry);
+    *entry = (address){ ++last_context, addr, mask, if_index, addresses };
+    addresses = entry;
+    *context = *instance = entry->context;
+    say("AddIPAddress", addr, "address", mask, "mask", 0, "", if_index, NO_ERROR);
+    return NO_ERROR;
+}
+
+int DeleteIPAddress(intptr_t context)
+{
+    for (address **link = &addresses; *link; link = &(*link)->next) {
+        address *entry = *link;
+        if (entry->context == context) {
+            *link = entry->next;
+            say("DeleteIPAddress", entry->addr, "address", entry->mask, "mask", 0, "", entry->if_index, NO_ERROR);
+            free(entry);
+            return NO_ERROR;
+        }
+    }
+    fprintf(stderr, "iphlpapi: DeleteIPAddress context %ld -> %d\n", (long)context, ERROR_INVALID_PARAMETER);
+    return ERROR_INVALID_PARAMETER;
+}
+
+static route **find_route(const forward_row *row)
+{
+    route **link = &routes;
+    while (*link && !((*link)->row.dest == row->dest && (*link)->row.mask == row->mask &&
+                      (*link)->row.next_hop == row->next_hop && (*link)->row.if_index == row->if_index))
+        link = &(*link)->next;
+    return link;
+}
+
+int CreateIpForwardEntry(const forward_row *row)
+{
+    int code = ERROR_OBJECT_ALREADY_EXISTS;
+    if (!*find_route(row)) {
+        route *entry = malloc(sizeof *entry);
+        *entry = (route){ *row, routes };
+        routes = entry;
+        code = NO_ERROR;
+    }
+    say("CreateIpForwardEntry", row->dest, "destination", row->mask, "mask", row->next_hop, " gateway ",
+        (int32_t)row->if_index, code);
+    return code;
+}
+
+int DeleteIpForwardEntry(const forward_row *row)
+{
+    int code = ERROR_NOT_FOUND;
+    route **link = find_route(row);
+    if (*link) {
+        route *entry = *link;
+        *link = entry->next;
+        free(entry);
+        code = NO_ERROR;
+    }
+    say("DeleteIpForwardEntry", row->dest, "destination", row->mask, "mask", row->next_hop, " gateway ",
+        (int32_t)row->if_index, code);
+    return code;
+}
