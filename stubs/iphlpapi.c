@@ -42,12 +42,18 @@ static const char *dotted(uint32_t addr, char *text)
     return inet_ntop(AF_INET, &addr, text, INET_ADDRSTRLEN);
 }
 
-static void say(const char *call, uint32_t a, const char *a_label, uint32_t b, const char *b_label,
-                uint32_t c, const char *c_label, int32_t if_index, int code)
+static void say_address(const char *call, const address *entry, int code)
 {
-    char ta[INET_ADDRSTRLEN], tb[INET_ADDRSTRLEN], tc[INET_ADDRSTRLEN] = "";
-    fprintf(stderr, "iphlpapi: %s %s %s %s %s%s%s if_index %d -> %d\n", call, a_label, dotted(a, ta),
-            b_label, dotted(b, tb), c_label, c_label[0] ? dotted(c, tc) : "", if_index, code);
+    char addr[INET_ADDRSTRLEN], mask[INET_ADDRSTRLEN];
+    fprintf(stderr, "iphlpapi: %s address %s mask %s if_index %d -> %d\n", call, dotted(entry->addr, addr),
+            dotted(entry->mask, mask), entry->if_index, code);
+}
+
+static void say_route(const char *call, const forward_row *row, int code)
+{
+    char dest[INET_ADDRSTRLEN], mask[INET_ADDRSTRLEN], next_hop[INET_ADDRSTRLEN];
+    fprintf(stderr, "iphlpapi: %s destination %s mask %s gateway %s if_index %u -> %d\n", call,
+            dotted(row->dest, dest), dotted(row->mask, mask), dotted(row->next_hop, next_hop), row->if_index, code);
 }
 
 int AddIPAddress(uint32_t addr, uint32_t mask, int32_t if_index, intptr_t *context, intptr_t *instance)
@@ -56,7 +62,7 @@ int AddIPAddress(uint32_t addr, uint32_t mask, int32_t if_index, intptr_t *conte
     *entry = (address){ ++last_context, addr, mask, if_index, addresses };
     addresses = entry;
     *context = *instance = entry->context;
-    say("AddIPAddress", addr, "address", mask, "mask", 0, "", if_index, NO_ERROR);
+    say_address("AddIPAddress", entry, NO_ERROR);
     return NO_ERROR;
 }
 
@@ -66,7 +72,7 @@ int DeleteIPAddress(intptr_t context)
         address *entry = *link;
         if (entry->context == context) {
             *link = entry->next;
-            say("DeleteIPAddress", entry->addr, "address", entry->mask, "mask", 0, "", entry->if_index, NO_ERROR);
+            say_address("DeleteIPAddress", entry, NO_ERROR);
             free(entry);
             return NO_ERROR;
         }
@@ -93,8 +99,7 @@ int CreateIpForwardEntry(const forward_row *row)
         routes = entry;
         code = NO_ERROR;
     }
-    say("CreateIpForwardEntry", row->dest, "destination", row->mask, "mask", row->next_hop, " gateway ",
-        (int32_t)row->if_index, code);
+    say_route("CreateIpForwardEntry", row, code);
     return code;
 }
 
@@ -108,7 +113,6 @@ int DeleteIpForwardEntry(const forward_row *row)
         free(entry);
         code = NO_ERROR;
     }
-    say("DeleteIpForwardEntry", row->dest, "destination", row->mask, "mask", row->next_hop, " gateway ",
-        (int32_t)row->if_index, code);
+    say_route("DeleteIpForwardEntry", row, code);
     return code;
 }
