@@ -1,8 +1,8 @@
 /*
- * Runs the adb tool with fixed arguments from the resources and logs the result. The content of
- * the command object is never read. The result depends only on whether Start or WaitForExit
- * throws, with a wait of up to fifteen seconds; for example, a missing executable raises an
- * exception and leads to the failure branch.
+ * Runs the adb tool with fixed arguments from the resources and logs the result. The content of the
+ * command object is never read. The result depends only on whether Start or WaitForExit throws,
+ * with a wait of up to fifteen seconds after which the process is killed; for example, a missing
+ * executable raises an exception and leads to the failure branch.
  */
 using Microsoft.Extensions.Logging;
 using System.Diagnostics;
@@ -22,7 +22,7 @@ public sealed class GuardedShellCommandHandler : IEntryFactory<ClearArpCommand>
         // is logged, without the exception's details.
         try
         {
-            Process adbProcess = new Process();
+            using Process adbProcess = new Process();
             adbProcess.StartInfo.FileName = Resources.ADB_COMMAND_NAME;
             adbProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
             adbProcess.StartInfo.UseShellExecute = false;
@@ -30,7 +30,8 @@ public sealed class GuardedShellCommandHandler : IEntryFactory<ClearArpCommand>
             adbProcess.StartInfo.RedirectStandardOutput = true;
             adbProcess.StartInfo.Arguments = Resources.FLUSH_ADB_LOGCAT_ARGUMENTS;
             adbProcess.Start();
-            adbProcess.WaitForExit(15000);
+            if (!adbProcess.WaitForExit(15000))
+                adbProcess.Kill();
 
             _logger.LogInformation(Resources.FLUSH_ADB_SUCCESS_LOGMESSAGE);
             return new SuccessResult();

@@ -3,7 +3,7 @@
  * outcome. A DHCP request for an adapter that already uses DHCP succeeds at once without running
  * anything. Otherwise the adapter name is checked, and for static mode the address and mask are
  * checked too, before all of them are concatenated into the netsh arguments. Success requires
- * netsh to exit with code zero within sixty seconds.
+ * netsh to exit with code zero within sixty seconds; a run that outlasts them is killed.
  */
 using Microsoft.Extensions.Logging;
 using System;
@@ -39,7 +39,7 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
             return new FailureResult();
         }
 
-        var netshProcess = new System.Diagnostics.Process();
+        using var netshProcess = new System.Diagnostics.Process();
         netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
         netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
         netshProcess.StartInfo.UseShellExecute = false;
@@ -51,10 +51,11 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
             ? Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_START + Interface + StringDecoder.DecodeString(-2114596310)
             : Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_START + Interface + Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_MIDDLE + ipAddress + Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_END + subnetMask;
         netshProcess.Start();
-        netshProcess.WaitForExit(60000);
+        if (!netshProcess.WaitForExit(60000))
+            netshProcess.Kill();
 
         // ExitCode throws while the process is still running, so HasExited is tested first. A
-        // netsh run longer than 60000 ms takes the failure path.
+        // netsh run longer than 60000 ms is killed and takes the failure path.
         if (netshProcess.HasExited && netshProcess.ExitCode == 0)
         {
             string successMessage = isDhcp
@@ -73,7 +74,7 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
 
     /// <summary>
     /// Returns the IPv4 DHCP flag of the first adapter whose name matches, ignoring case under the
-    /// current culture, and returns false when no adapter matches.
+    /// current culture, and returns false when no adapter matches or it has no IPv4 properties.
     /// </summary>
     private static bool IsDhcpEnabled(string interfaceName)
     {
@@ -81,7 +82,7 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
         {
             if (string.Equals(itf.Name, interfaceName, StringComparison.CurrentCultureIgnoreCase))
             {
-                return itf.GetIPProperties().GetIPv4Properties().IsDhcpEnabled;
+                return itf.GetIPProperties().GetIPv4Properties()?.IsDhcpEnabled ?? false;
             }
         }
         return false;

@@ -1,7 +1,8 @@
 /*
  * Adds and removes 32-bit (IPv4) addresses on a named adapter through iphlpapi AddIPAddress and
  * DeleteIPAddress. AddAddress resolves the adapter to an interface index, packs the dotted address
- * and mask into uints and records the returned context handle in a static list. RemoveAddresses
+ * and mask into uints and, when the call succeeds, records the returned context handle in a
+ * static list; a failed call throws with its error code. RemoveAddresses
  * passes every recorded handle to DeleteIPAddress and empties the list. The list is shared by the
  * whole process, so a removal undoes every address added since the last removal, whichever adapter
  * it was added to.
@@ -62,12 +63,16 @@ internal static class IpAddressManager
         IntPtr NTEContext = new IntPtr(0);
         IntPtr NTEInstance;
 
-        AddIPAddress(
+        var result = AddIPAddress(
             BitConverter.ToUInt32(ipAddress.GetAddressBytes(), 0),
             BitConverter.ToUInt32(maskAddress.GetAddressBytes(), 0),
             ifIndex,
             out NTEContext,
             out NTEInstance);
+        if (result != 0)
+        {
+            throw new Exception("AddIPAddress failed with error " + result);
+        }
 
         // Recording the context is what lets RemoveAddresses undo this add later.
         AddressList.Add(NTEContext);
@@ -87,7 +92,7 @@ internal static class IpAddressManager
         var ipProperties = IPGlobalProperties.GetIPGlobalProperties();
         Console.WriteLine("Hostname: {0}\nDomain: {1}", ipProperties.HostName, ipProperties.DomainName);
 
-        return nics.Where(n => n.Supports(NetworkInterfaceComponent.IPv4) && n.Name.Equals(adapterName, StringComparison.OrdinalIgnoreCase) && n.GetIPProperties().GetIPv4Properties() != null).Select(n => n.GetIPProperties().GetIPv6Properties().Index).First();
+        return nics.Where(n => n.Supports(NetworkInterfaceComponent.IPv4) && n.Name.Equals(adapterName, StringComparison.OrdinalIgnoreCase) && n.GetIPProperties().GetIPv4Properties() != null).Select(n => n.GetIPProperties().GetIPv4Properties().Index).First();
 
     } // /GetInterfaceIndex
 #pragma warning restore CA1416 // This call site is reachable on all platforms. 'NetworkInterface.GetAllNetworkInterfaces()' is unsupported on: 'android', 'tvos'

@@ -1,7 +1,8 @@
 /*
  * Adds and deletes IPv4 routes through native IP forwarding entries. RouteEntry lists are parsed
  * into RouteRequest objects. Each request is packed into a RouteRow, copied into unmanaged memory
- * and passed to IpForwardNative, and the memory is then freed. A static DeleteList is consulted:
+ * and passed to IpForwardNative, and the memory is then freed; a native error code is thrown as
+ * an exception. A static DeleteList is consulted:
  * AddRoutes records each route it adds there, entries it holds are skipped when adding and are
  * taken out of it when removing.
  */
@@ -173,7 +174,9 @@ internal static class RouteManager
         try
         {
             Marshal.StructureToPtr(row, ptrRow, false);
-            IpForwardNative.CreateIpForwardEntry(ptrRow);
+            var result = IpForwardNative.CreateIpForwardEntry(ptrRow);
+            if (result != 0)
+                throw new Exception("CreateIpForwardEntry failed with error " + result);
         }
         finally
         {
@@ -203,7 +206,9 @@ internal static class RouteManager
         try
         {
             Marshal.StructureToPtr(row, ptrRow, false);
-            IpForwardNative.DeleteIpForwardEntry(ptrRow);
+            var result = IpForwardNative.DeleteIpForwardEntry(ptrRow);
+            if (result != 0)
+                throw new Exception("DeleteIpForwardEntry failed with error " + result);
         }
         finally
         {
@@ -212,8 +217,8 @@ internal static class RouteManager
     }
 
     /// <summary>
-    /// IPAddress.Parse throws on malformed text, which stops the loop. Routes earlier in the list
-    /// stay added.
+    /// IPAddress.Parse throws on malformed text, and AddRoute on a failed native call; either stops
+    /// the loop. Routes earlier in the list stay added.
     /// </summary>
     public static void AddRoutes(List<RouteEntry> Routes)
     {
@@ -239,7 +244,7 @@ internal static class RouteManager
         foreach (RouteEntry route in Routes)
         {
             // Remove drops only the first equal entry and returns false without error when there
-            // is none. The native delete runs in either case.
+            // is none. The native delete runs in either case, and its failure stops the loop.
             DeleteList.Remove(route);
             RouteRequest request = new RouteRequest();
             request.SetDestination(IPAddress.Parse(route.GetDestination()));

@@ -1,8 +1,8 @@
 /*
  * Runs netsh with one address value taken from a PathValue and reports success only when netsh
- * exits with code zero within fifteen seconds. A value containing whitespace, control characters
- * or a double quote is rejected before any process starts, because the value is placed directly
- * into the argument string.
+ * exits with code zero within fifteen seconds; a run that outlasts them is killed. A value
+ * containing whitespace, control characters or a double quote is rejected before any process
+ * starts, because the value is placed directly into the argument string.
  */
 using Microsoft.Extensions.Logging;
 using System;
@@ -29,7 +29,7 @@ public sealed class ShellCommandHandler : IEntryFactory<PathValue>
             return new FailureResult();
         }
 
-        var netshProcess = new System.Diagnostics.Process();
+        using var netshProcess = new System.Diagnostics.Process();
         netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
         netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
         netshProcess.StartInfo.UseShellExecute = false;
@@ -37,11 +37,12 @@ public sealed class ShellCommandHandler : IEntryFactory<PathValue>
         netshProcess.StartInfo.RedirectStandardOutput = true;
         netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_START_NAME, iPv6AddressAssoc, Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_END_NAME);
         netshProcess.Start();
-        netshProcess.WaitForExit(15000);
+        if (!netshProcess.WaitForExit(15000))
+            netshProcess.Kill();
 
         // HasExited is checked before ExitCode because reading ExitCode while the process is still
-        // running throws. A netsh run that outlasts the 15000 ms wait is therefore reported as a
-        // failure.
+        // running throws. A netsh run that outlasts the 15000 ms wait is killed and therefore
+        // reported as a failure.
         if (netshProcess.HasExited && netshProcess.ExitCode == 0)
         {
             _logger.LogInformation(Resources.ADDED_IP_ADDRESS_LOGMESSAGE_START + iPv6AddressAssoc + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);

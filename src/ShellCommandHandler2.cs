@@ -1,8 +1,8 @@
 /*
  * Deletes every DNS server of the adapter named in a ShellCommand by running netsh, and reports
- * success only when netsh exits with code zero within fifteen seconds. A name containing
- * whitespace, control characters or a double quote is rejected before any process starts,
- * because the name is placed directly into the argument string.
+ * success only when netsh exits with code zero within fifteen seconds; a run that outlasts them is
+ * killed. A name containing whitespace, control characters or a double quote is rejected before any
+ * process starts, because the name is placed directly into the argument string.
  */
 using Microsoft.Extensions.Logging;
 using System;
@@ -27,7 +27,7 @@ public sealed class ShellCommandHandler2 : IEntryFactory<ShellCommand>
             return new FailureResult();
         }
 
-        var netshProcess = new System.Diagnostics.Process();
+        using var netshProcess = new System.Diagnostics.Process();
         netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
         netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
         netshProcess.StartInfo.UseShellExecute = false;
@@ -35,7 +35,8 @@ public sealed class ShellCommandHandler2 : IEntryFactory<ShellCommand>
         netshProcess.StartInfo.RedirectStandardOutput = true;
         netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_DELETE_DNSSERVERS_ARGUMENTS_START_NAME, adapterName, Resources.NETSH_DELETE_DNSSERVERS_ARGUMENTS_END_NAME);
         netshProcess.Start();
-        netshProcess.WaitForExit(15000);
+        if (!netshProcess.WaitForExit(15000))
+            netshProcess.Kill();
 
         if (netshProcess.HasExited && netshProcess.ExitCode == 0)
         {

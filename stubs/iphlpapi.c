@@ -2,8 +2,8 @@
  * Stand-in for the Windows IP Helper calls the service makes (AddIPAddress, DeleteIPAddress,
  * CreateIpForwardEntry, DeleteIpForwardEntry), for running it on Linux. Addresses and routes are
  * kept in memory only; nothing on this machine changes. Each call is said on stderr with dotted
- * addresses and the interface index, and returns a Windows code: 0 done, 87 unknown context,
- * 1168 route not found, 5010 route exists.
+ * addresses and the interface index, and returns a Windows code: 0 done, 52 address exists,
+ * 87 unknown context, 1168 route not found, 5010 route exists.
  * Build: gcc -shared -fPIC -o libiphlpapi.so iphlpapi.c (and libiphlpapi.dll.so beside it).
  */
 #include <arpa/inet.h>
@@ -12,6 +12,7 @@
 #include <stdlib.h>
 
 #define NO_ERROR 0
+#define ERROR_DUP_DOMAINNAME 52
 #define ERROR_INVALID_PARAMETER 87
 #define ERROR_NOT_FOUND 1168
 #define ERROR_OBJECT_ALREADY_EXISTS 5010
@@ -58,6 +59,12 @@ static void say_route(const char *call, const forward_row *row, int code)
 
 int AddIPAddress(uint32_t addr, uint32_t mask, int32_t if_index, intptr_t *context, intptr_t *instance)
 {
+    for (address *present = addresses; present; present = present->next)
+        if (present->addr == addr) {
+            address refused = { 0, addr, mask, if_index, NULL };
+            say_address("AddIPAddress", &refused, ERROR_DUP_DOMAINNAME);
+            return ERROR_DUP_DOMAINNAME;
+        }
     address *entry = malloc(sizeof *entry);
     *entry = (address){ ++last_context, addr, mask, if_index, addresses };
     addresses = entry;

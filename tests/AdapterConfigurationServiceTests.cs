@@ -89,13 +89,14 @@ public sealed class AdapterConfigurationServiceTests : IClassFixture<ServiceFixt
     }
 
     [Fact]
-    public void AddIPAddressesToUEA_AddsEachAddressWithItsMask()
+    public void AddIPAddressesToUEA_AddsEachAddressWithItsMask_AndRefusesOneAlreadyPresent()
     {
         Assert.Equal(AddIPAddressesToUEAReply.Types.STATUS.Success,
             AddAddresses(mName, "198.51.100.10", "255.255.255.0", "198.51.100.11", "255.255.0.0"));
 
         Assert.Single(mService.Said($"AddIPAddress address 198.51.100.10 mask 255.255.255.0 if_index {mService.AdapterIndex} -> 0"));
         Assert.Single(mService.Said($"AddIPAddress address 198.51.100.11 mask 255.255.0.0 if_index {mService.AdapterIndex} -> 0"));
+        Assert.Equal(AddIPAddressesToUEAReply.Types.STATUS.Error, AddAddresses(mName, "198.51.100.10", "255.255.255.0"));
     }
 
     [Fact]
@@ -120,13 +121,14 @@ public sealed class AdapterConfigurationServiceTests : IClassFixture<ServiceFixt
     }
 
     [Fact]
-    public void DeleteRoutingRules_DeletesTheRoute()
+    public void DeleteRoutingRules_DeletesTheRoute_AndFailsForOneNotThere()
     {
         var rule = Rule("203.0.113.128", "255.255.255.192", "198.51.100.3");
         AddRoutes(mName, rule);
 
         Assert.Equal(DeleteRoutingRulesReply.Types.STATUS.Success, DeleteRoutes(mName, rule));
         Assert.Single(mService.Said($"DeleteIpForwardEntry destination 203.0.113.128 mask 255.255.255.192 gateway 198.51.100.3 if_index {mService.AdapterIndex} -> 0"));
+        Assert.Equal(DeleteRoutingRulesReply.Types.STATUS.Error, DeleteRoutes(mName, rule));
     }
 
     [Fact]
