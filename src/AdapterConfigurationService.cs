@@ -20,14 +20,14 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     /// </summary>
     private readonly InterfaceConfigHandler mDispatcher;
 
-    private readonly FileWriteHandler mClearUEAIPAddressesDispatcher;
+    private readonly ClearIpAddressesHandler mClearUEAIPAddressesDispatcher;
     /// <summary>
-    /// Serves the WINS call. Its type, ShellCommandHandler, differs from the DNS handler's
-    /// ShellCommandHandler2, which is what keeps the two apart.
+    /// Serves the WINS call. Its type, DeleteWinsServersHandler, differs from the DNS handler's
+    /// DeleteDnsServersHandler, which is what keeps the two apart.
     /// </summary>
-    private readonly ShellCommandHandler mDeleteAdapterAllWinsAddressesDispatcher;
-    private readonly ShellCommandHandler2 mDeleteAdapterAllDnsAddressesDispatcher;
-    private readonly PageListHandler mAddIPAddressesToUEADispatcher;
+    private readonly DeleteWinsServersHandler mDeleteAdapterAllWinsAddressesDispatcher;
+    private readonly DeleteDnsServersHandler mDeleteAdapterAllDnsAddressesDispatcher;
+    private readonly AddIpAddressesHandler mAddIPAddressesToUEADispatcher;
     private readonly DeleteRoutingRulesHandler mDeleteRoutingRulesDispatcher;
     private readonly GuardedShellCommandHandler mClearARPCacheDispatcher;
     private readonly AddRoutingRulesHandler mAddUEARoutingRulesDispatcher;
@@ -46,9 +46,9 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     /// <param name="clearUEAIPAddressesDispatcher">IP addresses from UEA clearing handler.</param>
     /// <param name="addUEARoutingRulesDispatcher">Add UEA rouning rules handler.</param>
     /// <param name="deleteRoutingRulesDispatcher">Delete UEA routing rules handler.</param>
-    public AdapterConfigurationService(ILogger<AdapterConfigurationService> logger, InterfaceConfigHandler mDispatcher, ShellCommandHandler2 deleteAdapterAllDnsAddressesDispatcher,
-        ShellCommandHandler deleteAdapterAllWinsAddressesDispatcher, PageListHandler addIPAddressesToUEADispatcher,
-        GuardedShellCommandHandler clearARPCacheDispatcher, FileWriteHandler clearUEAIPAddressesDispatcher,
+    public AdapterConfigurationService(ILogger<AdapterConfigurationService> logger, InterfaceConfigHandler mDispatcher, DeleteDnsServersHandler deleteAdapterAllDnsAddressesDispatcher,
+        DeleteWinsServersHandler deleteAdapterAllWinsAddressesDispatcher, AddIpAddressesHandler addIPAddressesToUEADispatcher,
+        GuardedShellCommandHandler clearARPCacheDispatcher, ClearIpAddressesHandler clearUEAIPAddressesDispatcher,
         AddRoutingRulesHandler addUEARoutingRulesDispatcher, DeleteRoutingRulesHandler deleteRoutingRulesDispatcher)
     {
         // The parameter order differs from the field order. Dependency injection resolves each
@@ -90,8 +90,8 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     public override Task<DeleteAdapterAllDnsAddressesReply> DeleteAdapterAllDnsAddresses(DeleteAdapterAllDnsAddressesRequest request, ServerCallContext context)
     {
         mlogger.LogInformation("Clear DNS Addresses from adapter: " + request.AdapterName);
-        // Only the adapter name is carried to the ShellCommandHandler2 instance.
-        var act = new ShellCommand(request.AdapterName);
+        // Only the adapter name is carried to the DeleteDnsServersHandler instance.
+        var act = new DeleteDnsServersCommand(request.AdapterName);
         var res = mDeleteAdapterAllDnsAddressesDispatcher.Handle(act);
 
         //Result is the return data field
@@ -109,8 +109,9 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     public override Task<DeleteAdapterAllWinsAddressesReply> DeleteAdapterAllWinsAddresses(DeleteAdapterAllWinsAddressesRequest request, ServerCallContext context)
     {
         mlogger.LogInformation("Clear WINS Addresses from adapter: " + request.AdapterName);
-        // WINS uses a different command type, PathValue, and it too carries only the adapter name.
-        var act = new PathValue(request.AdapterName);
+        // WINS uses a different command type, DeleteWinsServersCommand, and it too carries only the
+        // adapter name.
+        var act = new DeleteWinsServersCommand(request.AdapterName);
         var res = mDeleteAdapterAllWinsAddressesDispatcher.Handle(act);
 
         //Result is the return data field
@@ -129,8 +130,8 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     {
         // Unlike the other calls, this log line does not include the adapter name.
         mlogger.LogInformation($"Clear all ip addresses from adapter");
-        // AddressHolder carries only the adapter name to the FileWriteHandler.
-        var act = new AddressHolder(request.AdapterName);
+        // ClearIpAddressesCommand carries only the adapter name to the ClearIpAddressesHandler.
+        var act = new ClearIpAddressesCommand(request.AdapterName);
         var res = mClearUEAIPAddressesDispatcher.Handle(act);
 
         //Result is the return data field

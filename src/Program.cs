@@ -9,11 +9,11 @@ var builder = WebApplication.CreateBuilder(args);
 
 builder.Services.AddGrpc();
 builder.Services.AddSingleton<InterfaceConfigHandler>();
-builder.Services.AddSingleton<ShellCommandHandler2>();
-builder.Services.AddSingleton<ShellCommandHandler>();
-builder.Services.AddSingleton<PageListHandler>();
+builder.Services.AddSingleton<DeleteDnsServersHandler>();
+builder.Services.AddSingleton<DeleteWinsServersHandler>();
+builder.Services.AddSingleton<AddIpAddressesHandler>();
 builder.Services.AddSingleton<GuardedShellCommandHandler>();
-builder.Services.AddSingleton<FileWriteHandler>();
+builder.Services.AddSingleton<ClearIpAddressesHandler>();
 builder.Services.AddSingleton<AddRoutingRulesHandler>();
 builder.Services.AddSingleton<DeleteRoutingRulesHandler>();
 

@@ -7,25 +7,25 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Clear UEA IP addresses.
 /// </summary>
-public sealed class FileWriteHandler : IEntryFactory<AddressHolder>
+public sealed class ClearIpAddressesHandler : IEntryFactory<ClearIpAddressesCommand>
 {
-    private readonly ILogger<FileWriteHandler> mLogger;
+    private readonly ILogger<ClearIpAddressesHandler> mLogger;
 
     /// <summary>
     /// The constructor.
     /// </summary>
     /// <param name="logger">The logging service.</param>
-    public FileWriteHandler(ILogger<FileWriteHandler> logger)
+    public ClearIpAddressesHandler(ILogger<ClearIpAddressesHandler> logger)
     {
         mLogger = logger;
     }
 
     /// <inheritdoc/>
-    public HandlerResult Handle(AddressHolder aAction)
+    public HandlerResult Handle(ClearIpAddressesCommand aAction)
     {
         try
         {
-            IpAddressManager.RemoveAddresses(aAction.GetAddress());
+            IpAddressManager.RemoveAddresses(aAction.GetAdapterName());
 
             mLogger.LogInformation(Messages.LOCALDONE);
             return new SuccessResult();

@@ -1,11 +1,11 @@
 /// <summary>
-/// Immutable carrier for the adapter name of a DNS clearing request.
+/// Immutable carrier for the one value a WINS clearing request needs: the adapter name.
 /// </summary>
-public sealed class ShellCommand
+public sealed class DeleteWinsServersCommand
 {
     private readonly string adapterName;
 
-    public ShellCommand(string adapterName)
+    public DeleteWinsServersCommand(string adapterName)
     {
         this.adapterName = adapterName;
     }

@@ -8,15 +8,15 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Add IP addresses to UEA.
 /// </summary>
-public sealed class PageListHandler : IEntryFactory<AddIpAddressesCommand>
+public sealed class AddIpAddressesHandler : IEntryFactory<AddIpAddressesCommand>
 {
-    private readonly ILogger<PageListHandler> mLogger;
+    private readonly ILogger<AddIpAddressesHandler> mLogger;
 
     /// <summary>
     /// The constructor.
     /// </summary>
     /// <param name="logger">The logging service.</param>
-    public PageListHandler(ILogger<PageListHandler> logger)
+    public AddIpAddressesHandler(ILogger<AddIpAddressesHandler> logger)
     {
         mLogger = logger;
     }

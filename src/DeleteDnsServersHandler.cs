@@ -1,23 +1,23 @@
 /*
- * Deletes every DNS server of the adapter named in a ShellCommand by running netsh, and reports
- * success only when netsh exits with code zero within fifteen seconds; a run that outlasts them is
- * killed. A name containing whitespace, control characters or a double quote is rejected before any
- * process starts, because the name is placed directly into the argument string.
+ * Deletes every DNS server of the adapter named in a DeleteDnsServersCommand by running netsh,
+ * and reports success only when netsh exits with code zero within fifteen seconds; a run that
+ * outlasts them is killed. A name containing whitespace, control characters or a double quote is
+ * rejected before any process starts, because the name is placed directly into the argument string.
  */
 using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 
-public sealed class ShellCommandHandler2 : IEntryFactory<ShellCommand>
+public sealed class DeleteDnsServersHandler : IEntryFactory<DeleteDnsServersCommand>
 {
-    readonly ILogger<ShellCommandHandler2> _logger;
+    readonly ILogger<DeleteDnsServersHandler> _logger;
 
-    public ShellCommandHandler2(ILogger<ShellCommandHandler2> logger)
+    public DeleteDnsServersHandler(ILogger<DeleteDnsServersHandler> logger)
     {
         _logger = logger;
     }
 
-    public HandlerResult Handle(ShellCommand command)
+    public HandlerResult Handle(DeleteDnsServersCommand command)
     {
         string adapterName = command.GetAdapterName();
 
