@@ -25,7 +25,7 @@ public sealed class DeleteWinsServersHandler : IEntryFactory<DeleteWinsServersCo
         // null name passes this check and is concatenated as an empty string.
         if (adapterName != null && adapterName.Any(c => char.IsWhiteSpace(c) || char.IsControl(c) || c == '"'))
         {
-            _logger.LogError(Resources.ADD_IP_ADDRESS_FAILED_LOGMESSAGE_START + adapterName + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            _logger.LogError(Resources.DELETE_WINSSERVERS_FAILED_LOGMESSAGE_START + adapterName + Resources.DELETED_WINSSERVERS_LOGMESSAGE_END);
             return new FailureResult();
         }
 
@@ -35,7 +35,7 @@ public sealed class DeleteWinsServersHandler : IEntryFactory<DeleteWinsServersCo
         netshProcess.StartInfo.UseShellExecute = false;
         netshProcess.StartInfo.CreateNoWindow = true;
         netshProcess.StartInfo.RedirectStandardOutput = true;
-        netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_START_NAME, adapterName, Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_END_NAME);
+        netshProcess.StartInfo.Arguments = String.Concat(Resources.NETSH_DELETE_WINSSERVERS_ARGUMENTS_START_NAME, adapterName, Resources.NETSH_DELETE_WINSSERVERS_ARGUMENTS_END_NAME);
         netshProcess.Start();
         if (!netshProcess.WaitForExit(15000))
             netshProcess.Kill();
@@ -45,12 +45,12 @@ public sealed class DeleteWinsServersHandler : IEntryFactory<DeleteWinsServersCo
         // reported as a failure.
         if (netshProcess.HasExited && netshProcess.ExitCode == 0)
         {
-            _logger.LogInformation(Resources.ADDED_IP_ADDRESS_LOGMESSAGE_START + adapterName + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            _logger.LogInformation(Resources.DELETED_WINSSERVERS_LOGMESSAGE_START + adapterName + Resources.DELETED_WINSSERVERS_LOGMESSAGE_END);
             return new SuccessResult();
         }
         else
         {
-            _logger.LogError(Resources.ADD_IP_ADDRESS_FAILED_LOGMESSAGE_START + adapterName + Resources.ADDED_IP_ADDRESS_LOGMESSAGE_END);
+            _logger.LogError(Resources.DELETE_WINSSERVERS_FAILED_LOGMESSAGE_START + adapterName + Resources.DELETED_WINSSERVERS_LOGMESSAGE_END);
             return new FailureResult();
         }
     }

@@ -1,5 +1,5 @@
 /*
- * Runs the adb tool with fixed arguments from the resources and logs the result. The content of the
+ * Runs netsh with fixed arguments from the resources and logs the result. The content of the
  * command object is never read. The result depends only on whether Start or WaitForExit throws,
  * with a wait of up to fifteen seconds after which the process is killed; for example, a missing
  * executable raises an exception and leads to the failure branch.
@@ -22,23 +22,23 @@ public sealed class GuardedShellCommandHandler : IEntryFactory<ClearArpCommand>
         // is logged, without the exception's details.
         try
         {
-            using Process adbProcess = new Process();
-            adbProcess.StartInfo.FileName = Resources.ADB_COMMAND_NAME;
-            adbProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
-            adbProcess.StartInfo.UseShellExecute = false;
-            adbProcess.StartInfo.CreateNoWindow = true;
-            adbProcess.StartInfo.RedirectStandardOutput = true;
-            adbProcess.StartInfo.Arguments = Resources.FLUSH_ADB_LOGCAT_ARGUMENTS;
-            adbProcess.Start();
-            if (!adbProcess.WaitForExit(15000))
-                adbProcess.Kill();
+            using Process netshProcess = new Process();
+            netshProcess.StartInfo.FileName = Resources.NETSH_COMMAND_NAME;
+            netshProcess.StartInfo.Verb = Resources.ELEVATED_PROCESS_VERB;
+            netshProcess.StartInfo.UseShellExecute = false;
+            netshProcess.StartInfo.CreateNoWindow = true;
+            netshProcess.StartInfo.RedirectStandardOutput = true;
+            netshProcess.StartInfo.Arguments = Resources.NETSH_DELETE_ARPCACHE_ARGUMENTS;
+            netshProcess.Start();
+            if (!netshProcess.WaitForExit(15000))
+                netshProcess.Kill();
 
-            _logger.LogInformation(Resources.FLUSH_ADB_SUCCESS_LOGMESSAGE);
+            _logger.LogInformation(Resources.CLEARED_ARPCACHE_LOGMESSAGE);
             return new SuccessResult();
         }
         catch
         {
-            _logger.LogError(Resources.FLUSH_ADB_FAILED_LOGMESSAGE);
+            _logger.LogError(Resources.CLEAR_ARPCACHE_FAILED_LOGMESSAGE);
             return new FailureResult();
         }
     }

@@ -25,16 +25,16 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
         bool isDhcp = command.IsDhcp();
         string ipAddress = command.GetIpAddress();
         string subnetMask = command.GetSubnetMask();
-        string Interface = command.GetName();
+        string interfaceName = command.GetName();
 
         // Because of the short-circuit, IsDhcpEnabled is only queried for DHCP requests. An
         // unknown adapter name yields false there, so the request falls through to netsh.
-        if (isDhcp && IsDhcpEnabled(Interface))
+        if (isDhcp && IsDhcpEnabled(interfaceName))
         {
             return new SuccessResult();
         }
 
-        if ((Interface != null && Interface.Contains('"')) || (!isDhcp && (!IPAddress.TryParse(ipAddress, out _) || !IPAddress.TryParse(subnetMask, out _))))
+        if ((interfaceName != null && interfaceName.Contains('"')) || (!isDhcp && (!IPAddress.TryParse(ipAddress, out _) || !IPAddress.TryParse(subnetMask, out _))))
         {
             return new FailureResult();
         }
@@ -48,8 +48,8 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
         // The DHCP form ends after the adapter name, while the static form appends the address and
         // then the mask.
         netshProcess.StartInfo.Arguments = isDhcp
-            ? Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_START + Interface + StringDecoder.DecodeString(-2114596310)
-            : Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_START + Interface + Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_MIDDLE + ipAddress + Resources.NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_END + subnetMask;
+            ? Resources.NETSH_SET_ADDRESS_ARGUMENTS_START + interfaceName + StringDecoder.DecodeString(-2114596310)
+            : Resources.NETSH_SET_ADDRESS_ARGUMENTS_START + interfaceName + Resources.NETSH_SET_ADDRESS_ARGUMENTS_MIDDLE + ipAddress + Resources.NETSH_SET_ADDRESS_ARGUMENTS_END + subnetMask;
         netshProcess.Start();
         if (!netshProcess.WaitForExit(60000))
             netshProcess.Kill();
@@ -59,15 +59,15 @@ public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
         if (netshProcess.HasExited && netshProcess.ExitCode == 0)
         {
             string successMessage = isDhcp
-                ? StringDecoder.DecodeString(-2114596323) + Interface + StringDecoder.DecodeString(-2114596254)
-                : StringDecoder.DecodeString(-2114596323) + Interface + StringDecoder.DecodeString(-2114596339) + ipAddress + StringDecoder.DecodeString(-2114596241) + subnetMask;
+                ? StringDecoder.DecodeString(-2114596323) + interfaceName + StringDecoder.DecodeString(-2114596254)
+                : StringDecoder.DecodeString(-2114596323) + interfaceName + StringDecoder.DecodeString(-2114596339) + ipAddress + StringDecoder.DecodeString(-2114596241) + subnetMask;
             _logger.LogInformation(successMessage);
             return new SuccessResult();
         }
 
         string failureMessage = isDhcp
-            ? StringDecoder.DecodeString(-2114596165) + Interface + StringDecoder.DecodeString(-2114596111)
-            : StringDecoder.DecodeString(-2114596165) + Interface + StringDecoder.DecodeString(-2114596187);
+            ? StringDecoder.DecodeString(-2114596165) + interfaceName + StringDecoder.DecodeString(-2114596111)
+            : StringDecoder.DecodeString(-2114596165) + interfaceName + StringDecoder.DecodeString(-2114596187);
         _logger.LogError(failureMessage);
         return new FailureResult();
     }

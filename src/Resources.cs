@@ -12,16 +12,16 @@ public static class Resources
     public const string ELEVATED_PROCESS_VERB = "runas";
 
     // SetAdapterIP, static: interface ipv4 set address name="X" static IP MASK
-    public const string NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_START = "interface ipv4 set address name=\"";
-    public const string NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_MIDDLE = "\" static ";
-    public const string NETSH_INTERFACE_IPV6_SET_ADDRESSES_V3_END = " ";
+    public const string NETSH_SET_ADDRESS_ARGUMENTS_START = "interface ipv4 set address name=\"";
+    public const string NETSH_SET_ADDRESS_ARGUMENTS_MIDDLE = "\" static ";
+    public const string NETSH_SET_ADDRESS_ARGUMENTS_END = " ";
 
     // DeleteAdapterAllWinsAddresses: interface ipv4 delete winsservers name=X all
-    public const string NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_START_NAME = "interface ipv4 delete winsservers name=";
-    public const string NETSH_INTERFACE_IPV6_SET_ADDRESSES_ARGUMENTS_END_NAME = " all";
-    public const string ADDED_IP_ADDRESS_LOGMESSAGE_START = "Deleted all WINS servers of adapter ";
-    public const string ADD_IP_ADDRESS_FAILED_LOGMESSAGE_START = "Failed to delete the WINS servers of adapter ";
-    public const string ADDED_IP_ADDRESS_LOGMESSAGE_END = ".";
+    public const string NETSH_DELETE_WINSSERVERS_ARGUMENTS_START_NAME = "interface ipv4 delete winsservers name=";
+    public const string NETSH_DELETE_WINSSERVERS_ARGUMENTS_END_NAME = " all";
+    public const string DELETED_WINSSERVERS_LOGMESSAGE_START = "Deleted all WINS servers of adapter ";
+    public const string DELETE_WINSSERVERS_FAILED_LOGMESSAGE_START = "Failed to delete the WINS servers of adapter ";
+    public const string DELETED_WINSSERVERS_LOGMESSAGE_END = ".";
 
     // DeleteAdapterAllDnsAddresses: interface ipv4 delete dnsservers name=X all
     public const string NETSH_DELETE_DNSSERVERS_ARGUMENTS_START_NAME = "interface ipv4 delete dnsservers name=";
@@ -31,8 +31,7 @@ public static class Resources
     public const string DELETED_DNSSERVERS_LOGMESSAGE_END = ".";
 
     // ClearARPCache: interface ipv4 delete arpcache
-    public const string ADB_COMMAND_NAME = "netsh";
-    public const string FLUSH_ADB_LOGCAT_ARGUMENTS = "interface ipv4 delete arpcache";
-    public const string FLUSH_ADB_SUCCESS_LOGMESSAGE = "Cleared the ARP cache.";
-    public const string FLUSH_ADB_FAILED_LOGMESSAGE = "Failed to clear the ARP cache.";
+    public const string NETSH_DELETE_ARPCACHE_ARGUMENTS = "interface ipv4 delete arpcache";
+    public const string CLEARED_ARPCACHE_LOGMESSAGE = "Cleared the ARP cache.";
+    public const string CLEAR_ARPCACHE_FAILED_LOGMESSAGE = "Failed to clear the ARP cache.";
 }
