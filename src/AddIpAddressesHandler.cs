@@ -8,7 +8,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Add IP addresses to UEA.
 /// </summary>
-public sealed class AddIpAddressesHandler : IEntryFactory<AddIpAddressesCommand>
+public sealed class AddIpAddressesHandler : ICommandHandler<AddIpAddressesCommand>
 {
     private readonly ILogger<AddIpAddressesHandler> mLogger;
 

@@ -9,7 +9,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Add UEA routing rules.
 /// </summary>
-public sealed class AddRoutingRulesHandler : IEntryFactory<RoutingRule>
+public sealed class AddRoutingRulesHandler : ICommandHandler<RoutingRule>
 {
     private readonly ILogger<AddRoutingRulesHandler> mLogger;
 

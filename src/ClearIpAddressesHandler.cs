@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Clear UEA IP addresses.
 /// </summary>
-public sealed class ClearIpAddressesHandler : IEntryFactory<ClearIpAddressesCommand>
+public sealed class ClearIpAddressesHandler : ICommandHandler<ClearIpAddressesCommand>
 {
     private readonly ILogger<ClearIpAddressesHandler> mLogger;
 

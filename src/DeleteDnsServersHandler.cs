@@ -8,7 +8,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 
-public sealed class DeleteDnsServersHandler : IEntryFactory<DeleteDnsServersCommand>
+public sealed class DeleteDnsServersHandler : ICommandHandler<DeleteDnsServersCommand>
 {
     readonly ILogger<DeleteDnsServersHandler> _logger;
 

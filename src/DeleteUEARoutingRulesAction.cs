@@ -50,7 +50,7 @@ public sealed class DeleteRoutingRulesCommand
 /// <summary>
 /// Delete UEA routing rules.
 /// </summary>
-public sealed class DeleteRoutingRulesHandler : IEntryFactory<DeleteRoutingRulesCommand>
+public sealed class DeleteRoutingRulesHandler : ICommandHandler<DeleteRoutingRulesCommand>
 {
     private readonly ILogger<DeleteRoutingRulesHandler> mLogger;
 

@@ -8,7 +8,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 
-public sealed class DeleteWinsServersHandler : IEntryFactory<DeleteWinsServersCommand>
+public sealed class DeleteWinsServersHandler : ICommandHandler<DeleteWinsServersCommand>
 {
     readonly ILogger<DeleteWinsServersHandler> _logger;
 

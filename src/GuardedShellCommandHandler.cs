@@ -7,7 +7,7 @@
 using Microsoft.Extensions.Logging;
 using System.Diagnostics;
 
-public sealed class GuardedShellCommandHandler : IEntryFactory<ClearArpCommand>
+public sealed class GuardedShellCommandHandler : ICommandHandler<ClearArpCommand>
 {
     readonly ILogger<GuardedShellCommandHandler> _logger;
 

@@ -11,7 +11,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 
-public sealed class InterfaceConfigHandler : IEntryFactory<InterfaceConfig>
+public sealed class InterfaceConfigHandler : ICommandHandler<InterfaceConfig>
 {
     readonly ILogger<InterfaceConfigHandler> _logger;
 
