@@ -42,7 +42,7 @@ public sealed class AddRoutingRulesHandler : ICommandHandler<RoutingRule>
                 rd.SetDestination(rule.SubnetIP);
                 rd.SetNextHop(rule.SubnetMask);
                 rd.SetMask(rule.GatewayIP);
-                rd.SetMetric(ifindex);
+                rd.SetInterfaceIndex(ifindex);
                 routingData.Add(rd);
             }
 

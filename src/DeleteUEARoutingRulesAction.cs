@@ -83,7 +83,7 @@ public sealed class DeleteRoutingRulesHandler : ICommandHandler<DeleteRoutingRul
                 rd.SetDestination(rule.SubnetIP);
                 rd.SetNextHop(rule.SubnetMask);
                 rd.SetMask(rule.GatewayIP);
-                rd.SetMetric(ifindex);
+                rd.SetInterfaceIndex(ifindex);
                 routingData.Add(rd);
             }
 

@@ -1,5 +1,5 @@
 /*
- * Describes one route as destination, next hop and mask text plus an integer metric, all settable
+ * Describes one route as destination, next hop and mask text plus an interface index, all settable
  * after construction, and renders the fields as a single line of text.
  */
 using System.Text;
@@ -14,7 +14,7 @@ public sealed record RouteEntry
     private string destination;
     private string nextHop;
     private string mask;
-    private int metric;
+    private int interfaceIndex;
 
     public string GetDestination()
     {
@@ -46,14 +46,14 @@ public sealed record RouteEntry
         mask = value;
     }
 
-    public int GetMetric()
+    public int GetInterfaceIndex()
     {
-        return metric;
+        return interfaceIndex;
     }
 
-    public void SetMetric(int value)
+    public void SetInterfaceIndex(int value)
     {
-        metric = value;
+        interfaceIndex = value;
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ public sealed record RouteEntry
         builder.Append(StringDecoder.DecodeString(-2114596490));
         builder.Append((object)GetMask());
         builder.Append(StringDecoder.DecodeString(-2114596516));
-        builder.Append(GetMetric().ToString());
+        builder.Append(GetInterfaceIndex().ToString());
         return true;
     }
 }

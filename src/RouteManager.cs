@@ -25,7 +25,7 @@ internal static class RouteManager
         internal uint mask;
         internal uint policy;
         internal uint nextHop;
-        internal uint metric;
+        internal uint interfaceIndex;
         internal uint routeType;
         internal uint protocol;
         internal uint age;
@@ -53,7 +53,7 @@ internal static class RouteManager
 
     /// <summary>
     /// Mutable holder for parsed route values. AddRoutes and RemoveRoutes fill only the
-    /// destination, mask, metric and gateway.
+    /// destination, mask, interface index and gateway.
     /// </summary>
     public sealed class RouteRequest
     {
@@ -164,7 +164,7 @@ internal static class RouteManager
             routeType = Convert.ToUInt32(3),
             protocol = Convert.ToUInt32(3), // MIB_IPPROTO_NETMGMT - 3
             age = 0,
-            metric = Convert.ToUInt32(route.GetMetric()),
+            interfaceIndex = Convert.ToUInt32(route.GetInterfaceIndex()),
         };
 
         // Memory from AllocHGlobal is not managed by the garbage collector, so the finally block
@@ -199,7 +199,7 @@ internal static class RouteManager
             routeType = Convert.ToUInt32(3),
             protocol = Convert.ToUInt32(3), // MIB_IPPROTO_NETMGMT - 3
             age = 0,
-            metric = Convert.ToUInt32(route.GetMetric()),
+            interfaceIndex = Convert.ToUInt32(route.GetInterfaceIndex()),
         };
 
         IntPtr ptrRow = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RouteRow)));
@@ -224,14 +224,14 @@ internal static class RouteManager
     {
         foreach (RouteEntry route in Routes)
         {
-            // An entry with the same destination, next hop, mask and metric as one in DeleteList
-            // is skipped.
+            // An entry with the same destination, next hop, mask and interface index as one in
+            // DeleteList is skipped.
             if (!DeleteList.Contains(route))
             {
                 RouteRequest request = new RouteRequest();
                 request.SetDestination(IPAddress.Parse(route.GetDestination()));
                 request.SetMask(IPAddress.Parse(route.GetMask()));
-                request.SetMetric(route.GetMetric());
+                request.SetInterfaceIndex(route.GetInterfaceIndex());
                 request.SetGateway(IPAddress.Parse(route.GetNextHop()));
                 AddRoute(request);
                 DeleteList.Add(route);
@@ -249,7 +249,7 @@ internal static class RouteManager
             RouteRequest request = new RouteRequest();
             request.SetDestination(IPAddress.Parse(route.GetDestination()));
             request.SetMask(IPAddress.Parse(route.GetMask()));
-            request.SetMetric(route.GetMetric());
+            request.SetInterfaceIndex(route.GetInterfaceIndex());
             request.SetGateway(IPAddress.Parse(route.GetNextHop()));
             DeleteRoute(request);
         }
