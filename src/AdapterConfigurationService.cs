@@ -18,7 +18,7 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     /// <summary>
     /// Serves SetAdapterIP.
     /// </summary>
-    private readonly InterfaceConfigHandler mDispatcher;
+    private readonly InterfaceConfigHandler mSetAdapterIPDispatcher;
 
     private readonly ClearIpAddressesHandler mClearUEAIPAddressesDispatcher;
     /// <summary>
@@ -38,7 +38,7 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     /// Ths constructor.
     /// </summary>
     /// <param name="logger">The logging service.</param>
-    /// <param name="mDispatcher">Set adapter IP handler.</param>
+    /// <param name="setAdapterIPDispatcher">Set adapter IP handler.</param>
     /// <param name="deleteAdapterAllDnsAddressesDispatcher">DNS addresses from UEA clearing handler.</param>
     /// <param name="deleteAdapterAllWinsAddressesDispatcher">WINS addresses from UEA clearing handler.</param>
     /// <param name="addIPAddressesToUEADispatcher">adding IP addresses to UEA handler.</param>
@@ -46,7 +46,7 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     /// <param name="clearUEAIPAddressesDispatcher">IP addresses from UEA clearing handler.</param>
     /// <param name="addUEARoutingRulesDispatcher">Add UEA rouning rules handler.</param>
     /// <param name="deleteRoutingRulesDispatcher">Delete UEA routing rules handler.</param>
-    public AdapterConfigurationService(ILogger<AdapterConfigurationService> logger, InterfaceConfigHandler mDispatcher, DeleteDnsServersHandler deleteAdapterAllDnsAddressesDispatcher,
+    public AdapterConfigurationService(ILogger<AdapterConfigurationService> logger, InterfaceConfigHandler setAdapterIPDispatcher, DeleteDnsServersHandler deleteAdapterAllDnsAddressesDispatcher,
         DeleteWinsServersHandler deleteAdapterAllWinsAddressesDispatcher, AddIpAddressesHandler addIPAddressesToUEADispatcher,
         GuardedShellCommandHandler clearARPCacheDispatcher, ClearIpAddressesHandler clearUEAIPAddressesDispatcher,
         AddRoutingRulesHandler addUEARoutingRulesDispatcher, DeleteRoutingRulesHandler deleteRoutingRulesDispatcher)
@@ -55,8 +55,7 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
         // argument by its type, so every handler type must be registered for this service to be
         // created.
         mlogger = logger;
-        // The this. prefix is needed because the parameter has the same name as the field.
-        this.mDispatcher = mDispatcher;
+        mSetAdapterIPDispatcher = setAdapterIPDispatcher;
         mClearUEAIPAddressesDispatcher = clearUEAIPAddressesDispatcher;
         mDeleteAdapterAllWinsAddressesDispatcher = deleteAdapterAllWinsAddressesDispatcher;
         mDeleteAdapterAllDnsAddressesDispatcher = deleteAdapterAllDnsAddressesDispatcher;
@@ -72,7 +71,7 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
         // All four values are passed on as given. No choice between a static address and DHCP is
         // made here.
         var act = new InterfaceConfig(request.AdapterName, request.Ip, request.Mask, request.UseDHCP);
-        var res = mDispatcher.Handle(act);
+        var res = mSetAdapterIPDispatcher.Handle(act);
         //Result is the return data field
         var reply = new SetAdapterIPReply
         {
