@@ -60,15 +60,12 @@ internal static class IpAddressManager
         var ipAddress = IPAddress.Parse(address);
         var maskAddress = IPAddress.Parse(subnetMask);
 
-        IntPtr NTEContext = new IntPtr(0);
-        IntPtr NTEInstance;
-
         var result = AddIPAddress(
             BitConverter.ToUInt32(ipAddress.GetAddressBytes(), 0),
             BitConverter.ToUInt32(maskAddress.GetAddressBytes(), 0),
             ifIndex,
-            out NTEContext,
-            out NTEInstance);
+            out IntPtr NTEContext,
+            out _);
         if (result != 0)
         {
             throw new Exception("AddIPAddress failed with error " + result);

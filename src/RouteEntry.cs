@@ -75,11 +75,11 @@ public sealed record RouteEntry
     private bool AppendFields(StringBuilder builder)
     {
         builder.Append(StringDecoder.DecodeString(-2114596574));
-        builder.Append((object)GetDestination());
+        builder.Append(GetDestination());
         builder.Append(StringDecoder.DecodeString(-2114596595));
-        builder.Append((object)GetNextHop());
+        builder.Append(GetNextHop());
         builder.Append(StringDecoder.DecodeString(-2114596490));
-        builder.Append((object)GetMask());
+        builder.Append(GetMask());
         builder.Append(StringDecoder.DecodeString(-2114596516));
         builder.Append(GetInterfaceIndex().ToString());
         return true;

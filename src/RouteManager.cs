@@ -157,12 +157,12 @@ internal static class RouteManager
     {
         RouteRow row = new RouteRow
         {
-            destination = BitConverter.ToUInt32(IPAddress.Parse(route.GetDestination().ToString()).GetAddressBytes(), 0),
-            mask = BitConverter.ToUInt32(IPAddress.Parse(route.GetGateway().ToString()).GetAddressBytes(), 0),
-            nextHop = BitConverter.ToUInt32(IPAddress.Parse(route.GetMask().ToString()).GetAddressBytes(), 0),
+            destination = BitConverter.ToUInt32(route.GetDestination().GetAddressBytes(), 0),
+            mask = BitConverter.ToUInt32(route.GetGateway().GetAddressBytes(), 0),
+            nextHop = BitConverter.ToUInt32(route.GetMask().GetAddressBytes(), 0),
             metric1 = 99,
-            routeType = Convert.ToUInt32(3),
-            protocol = Convert.ToUInt32(3), // MIB_IPPROTO_NETMGMT - 3
+            routeType = 3,
+            protocol = 3, // MIB_IPPROTO_NETMGMT - 3
             age = 0,
             interfaceIndex = Convert.ToUInt32(route.GetInterfaceIndex()),
         };
@@ -192,12 +192,12 @@ internal static class RouteManager
     {
         RouteRow row = new RouteRow
         {
-            destination = BitConverter.ToUInt32(IPAddress.Parse(route.GetDestination().ToString()).GetAddressBytes(), 0),
-            mask = BitConverter.ToUInt32(IPAddress.Parse(route.GetGateway().ToString()).GetAddressBytes(), 0),
-            nextHop = BitConverter.ToUInt32(IPAddress.Parse(route.GetMask().ToString()).GetAddressBytes(), 0),
+            destination = BitConverter.ToUInt32(route.GetDestination().GetAddressBytes(), 0),
+            mask = BitConverter.ToUInt32(route.GetGateway().GetAddressBytes(), 0),
+            nextHop = BitConverter.ToUInt32(route.GetMask().GetAddressBytes(), 0),
             metric1 = 99,
-            routeType = Convert.ToUInt32(3),
-            protocol = Convert.ToUInt32(3), // MIB_IPPROTO_NETMGMT - 3
+            routeType = 3,
+            protocol = 3, // MIB_IPPROTO_NETMGMT - 3
             age = 0,
             interfaceIndex = Convert.ToUInt32(route.GetInterfaceIndex()),
         };
