@@ -190,8 +190,8 @@ public sealed class AdapterConfigurationService : LormeTixTap.LormeTix.LormeTixB
     {
         mlogger.LogInformation($"Add routing rules: {request.RoutingRules}");
         // The adapter name goes in as the first argument, which AddRoutingRulesHandler reads back
-        // through GetRuleName.
-        var act = new RoutingRule(request.AdapterName, request.RoutingRules);
+        // through GetAdapterName.
+        var act = new AddRoutingRulesCommand(request.AdapterName, request.RoutingRules);
         // That handler catches every exception itself. An interface index of 1 or a failed route
         // change therefore comes back as Error, not as a gRPC fault.
         var res = mAddUEARoutingRulesDispatcher.Handle(act);

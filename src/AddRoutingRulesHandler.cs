@@ -1,7 +1,7 @@
 /*
  * Adds routes for a named adapter by the same steps the delete handler uses. The name in the
- * RoutingRule is resolved to an interface index, and each of its fields becomes a RouteEntry
- * carrying that index. The full list then goes to RouteManager.AddRoutes in one call. Any
+ * AddRoutingRulesCommand is resolved to an interface index, and each of its rules becomes a
+ * RouteEntry carrying that index. The full list then goes to RouteManager.AddRoutes in one call. Any
  * exception, including the one thrown for an index of 1, becomes a FailureResult.
  */
 using Microsoft.Extensions.Logging;
@@ -9,7 +9,7 @@ using Microsoft.Extensions.Logging;
 /// <summary>
 /// Add UEA routing rules.
 /// </summary>
-public sealed class AddRoutingRulesHandler : ICommandHandler<RoutingRule>
+public sealed class AddRoutingRulesHandler : ICommandHandler<AddRoutingRulesCommand>
 {
     private readonly ILogger<AddRoutingRulesHandler> mLogger;
 
@@ -23,18 +23,16 @@ public sealed class AddRoutingRulesHandler : ICommandHandler<RoutingRule>
     }
 
     /// <inheritdoc/>
-    public HandlerResult Handle(RoutingRule aAction)
+    public HandlerResult Handle(AddRoutingRulesCommand aAction)
     {
         try
         {
             var routingData = new List<RouteEntry>();
-            // GetRuleName supplies the adapter name here. The service builds the RoutingRule with
-            // request.AdapterName as its first argument.
-            var ifindex = IpAddressManager.GetInterfaceIndex(aAction.GetRuleName());
+            var ifindex = IpAddressManager.GetInterfaceIndex(aAction.GetAdapterName());
             if (ifindex == 1)
                 throw new Exception(Errors.WRONGPARAMETERS);
 
-            var routingRules = aAction.GetFields();
+            var routingRules = aAction.GetRoutingRules();
 
             foreach (var rule in routingRules)
             {
